@@ -7,16 +7,13 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Resources;
 using System.Threading;
-using PrimeWorks.Events;
-using PrimeWorks.Drawing;
 using PrimeWorks.PlugIn;
-using PrimeWorks.PlugIn.Events;
 
 using Valmebex.Measure;
 
 
-using Valmebex.Logger.ProEco4;
 using Valmebex.Utilities;
+using Progress_SetText = Valmebex.CommonStuff.ProgressForm.SetText;
 #endregion
 
 namespace Valmebex.Logger.PrimeProbe2.UI

@@ -325,14 +325,14 @@ namespace Valmebex.Logger.PrimeProbe2.UI
         /// shown beside the language box, and later entries are not examined. An empty list returns
         /// true.
         /// </summary>
-        public bool ShowInfo(List<Valmebex.Meter.ChangeInfo> changeList)
+        public bool ShowInfo(List<ChangeInfo> changeList)
         {
             bool showUI = true;
 
-            foreach (Valmebex.Meter.ChangeInfo change in changeList)
+            foreach (ChangeInfo change in changeList)
             {
                 // Both sides are compared by numeric value as Int64.
-                if ((Int64)Valmebex.Meter.Commands.SETLANGUAGE == (Int64)change.Command)
+                if ((Int64)PrimeProbe2Commands.Commands.SETLANGUAGE == (Int64)change.Command)
                 {
                     infoProvider.SetError(cmbLanguage, change.Message);
                     showUI = false;

@@ -78,6 +78,16 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			// shared logger, and the Closing handler re-enables them.
 			switch(eID)
 			{
+				case FormID.Advanced:
+					m_mniProgramBasic.Enabled = false;
+					m_mniCurrentValues.Enabled = false;
+					pfrmEnergy = new PrimeProbe2.UI.ProgramAdv(this, pp2Logger);
+					break;
+				case FormID.Basic:
+					m_mniProgramAdv.Enabled = false;
+					m_mniCurrentValues.Enabled = false;
+					pfrmEnergy = new PrimeProbe2.UI.ProgramBasic(pp2Logger, this);
+					break;
 				case FormID.CurrentFlow:
 					m_mniProgramNew.Enabled = false;
 					m_mniCurrentTotals.Enabled = false;
@@ -274,7 +284,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			m_mniWakeUp = new PWMenuItem(resources.GetString("srWakeUp"), resources.GetString("srPrimeProbe2"), this);
 			m_mniWakeUp.Click += new System.EventHandler(this.m_mniWakeUp_Click);
 	
-			return new PWMenuItem[]{m_mniProgramNew,m_mniProgramUSB, m_mniCurrentValues,m_mniSleep,m_mniWakeUp,m_mniCurrentFlowUSB, m_mniCurrentStatusUSB};
+			return new PWMenuItem[]{m_mniProgramNew,m_mniProgramUSB, m_mniCurrentValues,m_mniSleep,m_mniWakeUp,m_mniCurrentFlowUSB, m_mniCurrentStatusUSB, m_mniProgramBasic, m_mniProgramAdv};
 		}
 
 		private void m_mniCurrentFlowUSB_Click(object sender, System.EventArgs e)

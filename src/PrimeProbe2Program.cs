@@ -12,6 +12,7 @@ using Valmebex.Utilities;
 using PrimeWorks.CommonData;
 using PrimeWorks.CommonLib;
 using PrimeWorks.PlugIn;
+using Progress = Valmebex.CommonStuff.ProgressForm;
 
 namespace Valmebex.Logger.PrimeProbe2.UI
 {

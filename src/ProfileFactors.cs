@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PrimeWorks.CommonLib;
-using Valmebex.Data.Measurements;
-using Valmebex.Logger.FunctionalitiesPlugIn;
 using Valmebex.Logger.PrimeProbe2;
-using Valmebex.Logger.FunctionalitiesPlugins.PrimeProbe2.UI;
 
 namespace Valmebex.Logger.PrimeProbe2.UI
 {

@@ -9,6 +9,7 @@ using System.Resources;
 using PrimeWorks.CommonLib;
 using PrimeWorks.PlugIn;
 using Valmebex.CommonStuff;
+using Progress = Valmebex.CommonStuff.ProgressForm;
 
 namespace Valmebex.Logger.PrimeProbe2.UI
 {

@@ -11,9 +11,7 @@ using System.Threading;
 using Valmebex.CommonStuff;
 using Valmebex.Logger;
 using Valmebex.Logger.PrimeProbe2;
-using Valmebex.Logger.PrimeProbe2.UI.Advanced.DVADR;
 using Valmebex.Logger.PrimeProbe2.UI.Basic;
-using Valmebex.Logger.PrimeProbe2.UI.Basic.PipeStream;
 using Valmebex.Measure;
 using Valmebex.Utilities;
 
