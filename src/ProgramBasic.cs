@@ -403,8 +403,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                     {
                         double d = Convert.ToDouble( strPipe );
                         double v = Convert.ToDouble( strVelocity );
-                        double flow = m_logger.CalculateFlow( d , v );
-                        FlowUnit lit = FlowUnit.GetUnit(FlowUnit.Units.LitresPerSecond);
+                        // The velocity is in m/s; CalculateFlow takes cm/s and gives US gallons
+                        // per minute.
+                        double flow = m_logger.CalculateFlow( d , v * 100 );
+                        FlowUnit lit = FlowUnit.GetUnit(FlowUnit.Units.USGallonsPerMinute);
                         Unit currentunit = ctlflowsettings.CurrentUnit;
                         double conv = lit.ConvertTo( flow, currentunit );
                         ctlflowsettings.MaxFlowBox.Text = conv.ToString("F2");
@@ -493,10 +495,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				Unit currentunit = ( choice == 0 )? m_logger.Properties.FlowUnits : FlowUnit.GetUnit( FlowUnit.Units.LitresPerSecond );
 				double fcal = GetFcal( m_logger.Properties.PipeDiameter, maxvelocity, ref maxflow , currentunit);
 				
-                // Replaces the maxflow set by GetFcal: BasicValues carries the flow at velocity 5
-                // for the stored pipe diameter, in the chosen unit, while fcal still comes from
-                // the entered velocity or max flow.
-                maxflow = new FlowUnit(FlowUnit.Units.LitresPerSecond).ConvertTo( m_logger.CalculateFlow( (double)m_logger.Properties.PipeDiameter, 5 ), currentunit);
+                // Replaces the maxflow set by GetFcal: BasicValues carries the flow at 5 m/s (500
+                // cm/s) for the stored pipe diameter, in the chosen unit, while fcal still comes
+                // from the entered velocity or max flow.
+                maxflow = new FlowUnit(FlowUnit.Units.USGallonsPerMinute).ConvertTo( m_logger.CalculateFlow( (double)m_logger.Properties.PipeDiameter, 5 * 100 ), currentunit);
                 BasicValues bValues = new BasicValues(maxflow, fcal, maxvelocity );
                 
                 bValues.CurrentUnit = currentunit;
@@ -524,18 +526,18 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			FlowSettings ctlflowsettings = (FlowSettings)GetControl( typeof( FlowSettings ) );
 			if (ctlflowsettings.IsAutomatic)
 			{
-				dblFlow = m_logger.CalculateFlow( (double)intPipeDiameter, dblMaxVelocity );
-				Unit lit = FlowUnit.GetUnit(FlowUnit.Units.LitresPerSecond);
+				dblFlow = m_logger.CalculateFlow( (double)intPipeDiameter, dblMaxVelocity * 100 );
+				Unit lit = FlowUnit.GetUnit(FlowUnit.Units.USGallonsPerMinute);
 				dblFlow = lit.ConvertTo( dblFlow, currentunit );
 			}
 			else
 			{
 				dblFlow = Convert.ToDouble( ctlflowsettings.MaxFlowBox.Text );
 			}
-			// CalculateFcal always gets litres per second: automatic flow is computed in L/s,
-			// turned into currentunit, then back; a manual value is read as already in
-			// currentunit.
-			return m_logger.CalculateFcal( currentunit.ConvertTo( dblFlow  , FlowUnit.GetUnit( FlowUnit.Units.LitresPerSecond ) ) , ( LoggerInfo ) ctlflowsettings.LoggerTypeCombo.SelectedItem );
+			// CalculateFcal always gets US gallons per minute: automatic flow is computed in
+			// US gpm from the velocity in m/s (times 100 for cm/s), turned into currentunit, then
+			// back; a manual value is read as already in currentunit.
+			return m_logger.CalculateFcal( currentunit.ConvertTo( dblFlow  , FlowUnit.GetUnit( FlowUnit.Units.USGallonsPerMinute ) ) , ( LoggerInfo ) ctlflowsettings.LoggerTypeCombo.SelectedItem );
 
 		}
 

@@ -139,6 +139,8 @@ namespace Tests
 			}
 			Host.Dispose();
 			Environment.SetEnvironmentVariable(ProbeStandIn.SETTING, null);
+			// Looking with no setting detaches the probe, so the next session starts with a new one.
+			Assert(ProbeStandIn.Attached == null, "probe still attached");
 		}
 	}
 }

@@ -20,10 +20,10 @@ namespace Valmebex.Logger.Probe
 		/// </summary>
 		private static readonly Dictionary<string, int> s_Decimals = new Dictionary<string, int>
 		{
-			{ "PIPED", 0 }, { "INSPOS", 0 }, { "FUNIT", 0 }, { "FSCAL", 2 }, { "P1VAL", 3 }, { "P2VAL", 3 },
+			{ "PIPED", 0 }, { "INSPOS", 0 }, { "FUNIT", 0 }, { "FSCAL", 3 }, { "P1VAL", 6 }, { "P2VAL", 6 },
 			{ "P1DUR", 0 }, { "P2DUR", 0 }, { "MAXF", 0 }, { "OUT1", 0 }, { "OUT2", 0 }, { "PROF", 0 },
 			{ "TCONST", 1 }, { "SKIPT", 0 }, { "CUTOFF", 1 }, { "ENSAVE", 0 }, { "EMPTYP", 0 }, { "AUTOF", 0 },
-			{ "INSF", 4 }, { "PROFF", 4 }, { "LANG", 0 }, { "VELO", 1 }, { "PDUNIT", 0 }
+			{ "INSF", 4 }, { "PROFF", 4 }, { "LANG", 0 }, { "VELO", 3 }, { "PDUNIT", 0 }
 		};
 
 		private static readonly string[] s_Totals = { "TOTF", "TOTR", "PARTF", "PARTR" };

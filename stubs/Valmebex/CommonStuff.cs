@@ -76,6 +76,7 @@ namespace Valmebex.CommonStuff
 		private Label lblHeader;
 		private ProgressBar progressBar;
 		private Label lblFooter;
+		private System.Windows.Forms.Timer timerWorker;
 
 		public ProgressForm( Thread worker )
 		{
@@ -138,6 +139,31 @@ namespace Valmebex.CommonStuff
 			else
 			{
 				m_Worker.Start();
+			}
+			// The form closes once the worker has ended, also when the worker's own Close came
+			// while another dialog was on top (Mono loses that Close).
+			timerWorker = new System.Windows.Forms.Timer();
+			timerWorker.Interval = 200;
+			timerWorker.Tick += delegate
+			{
+				if ( !m_Worker.IsAlive )
+				{
+					timerWorker.Stop();
+					Close();
+				}
+			};
+			timerWorker.Start();
+		}
+
+		/// <summary>
+		/// Stays open while the worker runs, so ShowDialog returns only when the worker's results are in.
+		/// </summary>
+		protected override void OnFormClosing( FormClosingEventArgs e )
+		{
+			base.OnFormClosing( e );
+			if ( m_Worker.IsAlive )
+			{
+				e.Cancel = true;
 			}
 		}
 	}
