@@ -97,7 +97,12 @@ namespace Tests
 				Application.DoEvents();
 				System.Threading.Thread.Sleep(20);
 			}
-			Assert(condition(), "timed out");
+			string open = "";
+			foreach (Form form in Application.OpenForms)
+			{
+				open += " " + form.GetType().Name;
+			}
+			Assert(condition(), "timed out with these forms open:" + open);
 		}
 
 		/// <summary>

@@ -256,7 +256,7 @@ namespace Tests
 				HostSession.Press(form, "btnNext");
 				flowSettings.MaxVelocityBox.Text = "2";
 				HostSession.Press(form, "btnProgram");
-				session.WaitFor(() => session.Said(Language.GetString("srProgramSuccess")));
+				session.WaitFor(() => session.Said(Language.GetString("srProgramSuccess")) && session.OpenForm<ProgramBasic>() == null);
 
 				// 200 mm at 2 m/s is 62.83 l/s; at 1 Hz the Program form's FCal for it is 62.83 litres/pulse.
 				PrimeProbe2Logger logger = Field<PrimeProbe2Logger>(form, "m_logger");

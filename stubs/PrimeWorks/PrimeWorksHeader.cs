@@ -14,6 +14,7 @@ namespace PrimeWorks.CommonLib
 			m_lblText.Dock = DockStyle.Fill;
 			m_lblText.BackColor = Color.FromArgb(30, 114, 178);
 			m_lblText.ForeColor = Color.White;
+			m_lblText.Padding = new Padding(8, 0, 8, 0);
 			this.Controls.Add(m_lblText);
 		}
 

@@ -47,7 +47,7 @@ namespace Valmebex.Logger.Probe
 		{
 			Link = CommsType.Serial;
 			Port = 1;
-			Firmware = 3.40;
+			Firmware = 0;
 			string[] defaults = { "PIPED=100", "INSPOS=0", "FUNIT=25", "FSCAL=10.00", "P1VAL=1.000", "P2VAL=1.000", "P1DUR=0",
 				"P2DUR=0", "MAXF=1", "OUT1=1", "OUT2=2", "PROF=1", "TCONST=4.0", "SKIPT=20", "CUTOFF=0.5", "ENSAVE=1", "EMPTYP=0",
 				"AUTOF=1", "INSF=1.0000", "PROFF=1.0000", "LANG=0", "VELO=100.0", "PDUNIT=0", "MODEL=16", "SN=PP2-0001",
@@ -96,6 +96,11 @@ namespace Valmebex.Logger.Probe
 						}
 						break;
 				}
+			}
+			// A PrimeProbe3+ (USB) counts its firmware from 1.00.
+			if ( Firmware == 0 )
+			{
+				Firmware = ( Link == CommsType.USB ) ? 1.00 : 3.40;
 			}
 		}
 

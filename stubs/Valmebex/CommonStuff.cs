@@ -148,23 +148,31 @@ namespace Valmebex.CommonStuff
 			{
 				if ( !m_Worker.IsAlive )
 				{
-					timerWorker.Stop();
 					Close();
 				}
 			};
 			timerWorker.Start();
 		}
 
-		/// <summary>
-		/// Stays open while the worker runs, so ShowDialog returns only when the worker's results are in.
-		/// </summary>
-		protected override void OnFormClosing( FormClosingEventArgs e )
+		protected override void OnFormClosed( FormClosedEventArgs e )
 		{
-			base.OnFormClosing( e );
-			if ( m_Worker.IsAlive )
+			timerWorker.Stop();
+			base.OnFormClosed( e );
+		}
+
+		/// <summary>
+		/// Returns once the worker has ended, also when the worker closed the form before its last
+		/// steps, so the caller reads the worker's results complete.
+		/// </summary>
+		public new DialogResult ShowDialog( IWin32Window owner )
+		{
+			DialogResult result = base.ShowDialog( owner );
+			while ( m_Worker.IsAlive )
 			{
-				e.Cancel = true;
+				Application.DoEvents();
+				Thread.Sleep( 10 );
 			}
+			return result;
 		}
 	}
 
