@@ -22,7 +22,6 @@ namespace Valmebex.Logger.PrimeProbe2
 		[Flags]
 		public enum Commands : ulong
 		{
-			None = 0,
 			Command_PipeDiameter = 8,
 			Command_FullScale = 16,
 			Command_TimeConstant = 32,
