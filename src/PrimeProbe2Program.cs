@@ -1404,6 +1404,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
         private void PrimeProbe2Program_FormClosing(object sender, FormClosingEventArgs e)
         {
+            m_PP2Logger.UpdateProgress -= new ProgressUpdateEvent(PrimeProbe2Program_UpdateProgress);
         }
     }
 }

@@ -64,6 +64,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		{
 			if( disposing )
 			{
+				m_PP2Logger.UpdateProgress -= m_PP2Logger_UpdateProgress;
 				if(components != null)
 				{
 					components.Dispose();

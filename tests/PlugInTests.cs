@@ -99,6 +99,13 @@ namespace Tests
 				ErrorProvider info = Field<ErrorProvider>(form, "infoProvider");
 				StringAssert.Contains("Time constant", info.GetError(timeConstant));
 				Assert.AreEqual("", info.GetError(pipe));
+
+				// A second form after the closed one reads the probe again.
+				form.Close();
+				session.Click("PrimeProbe2", "Program...");
+				Assert.IsFalse(session.Said("Invoke") || session.Said("Failed to connect"));
+				TextBox secondPipe = Field<TextBox>(session.OpenForm<PrimeProbe2Program>(), "txtPipeDiameter");
+				session.WaitFor(() => secondPipe.Text == "200");
 			}
 		}
 
