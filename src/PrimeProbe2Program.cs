@@ -225,6 +225,9 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
                     // Insertion Position
                     cmbSensorInsertion.SelectedValue = insertionPosition;
+                    // Flow units: the read unit is selected first, so FullScale stays paired
+                    // with FlowUnits when UpdateFlow switches to US gallons per minute.
+                    cmbFlowUnits.SelectedItem = m_PP2Logger.Properties.FlowUnits;
                     // Velocity
                     rbtnVelocity.Checked = true; // default
 

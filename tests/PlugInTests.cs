@@ -9,6 +9,7 @@ using PrimeWorks.PlugIn;
 using Valmebex.Logger.PrimeProbe2;
 using Valmebex.Logger.PrimeProbe2.UI;
 using Valmebex.Logger.PrimeProbe2.UI.Basic;
+using Valmebex.Measure;
 
 namespace Tests
 {
@@ -77,6 +78,16 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// The full scale the probe holds, in the unit it holds, is the flow of the pipe at its velocity.
+		/// </summary>
+		private static void AssertFullScale(HostSession session, double litresPerSecond)
+		{
+			FlowUnit unit = FlowUnit.GetUnits()[int.Parse(session.Probe["FUNIT"])];
+			double fullScale = double.Parse(session.Probe["FSCAL"], System.Globalization.CultureInfo.InvariantCulture);
+			Assert.AreEqual(litresPerSecond, unit.ConvertTo(fullScale, FlowUnit.GetUnit(FlowUnit.Units.LitresPerSecond)), 0.01);
+		}
+
 		[Test]
 		public void ProgramReadsBackWritesAndMarksWhatTheProbeHoldsDifferently()
 		{
@@ -96,6 +107,8 @@ namespace Tests
 
 				Assert.AreEqual("200", session.Probe["PIPED"]);
 				Assert.AreEqual("2.6", session.Probe["TCONST"]);
+				// 200 mm at the probe's 100 cm/s is 31.416 l/s.
+				AssertFullScale(session, 31.416);
 				ErrorProvider info = Field<ErrorProvider>(form, "infoProvider");
 				StringAssert.Contains("Time constant", info.GetError(timeConstant));
 				Assert.AreEqual("", info.GetError(pipe));
@@ -153,6 +166,8 @@ namespace Tests
 				HostSession.Press(form, "btnProgram");
 				session.WaitFor(() => session.Said(Language.GetString("srProgramSuccess")));
 				Assert.AreEqual("250", session.Probe["PIPED"]);
+				// 250 mm at 100 cm/s is 49.087 l/s.
+				AssertFullScale(session, 49.087);
 			}
 			using (HostSession session = new HostSession(SERIAL_PROBE))
 			{
