@@ -25,8 +25,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
         public Display(PrimeProbe2Logger a_PP2Logger)
         {
-            // Assign the logger before PopulateControl, because selecting index 0 there raises
-            // SelectedIndexChanged, and that handler writes into m_PP2Logger.
+            // Assign the logger first: Update below raises the change handlers, which write into
+            // m_PP2Logger.
             m_PP2Logger = a_PP2Logger;
             InitializeComponent();
             PopulateControl();
@@ -243,10 +243,14 @@ namespace Valmebex.Logger.PrimeProbe2.UI
         {
             this.Text = resourceManager.GetString("srDisplay");
 
+            // The handler is off while the list is bound, so binding does not write the first
+            // language over the logger's own before Update selects it.
+            cmbLanguage.SelectedIndexChanged -= new EventHandler(cmbLanguage_SelectedIndexChanged);
             cmbLanguage.DataSource = Languages.GetLanguages();
             cmbLanguage.DisplayMember = "Name";
             cmbLanguage.ValueMember = "Lang";
             cmbLanguage.SelectedIndex = 0;
+            cmbLanguage.SelectedIndexChanged += new EventHandler(cmbLanguage_SelectedIndexChanged);
         }
 
         #endregion

@@ -34,7 +34,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			m_PP2Logger = a_PP2Logger;
 			
 			// Each combo is bound to the result of its own GetOutputs call. Two combos bound to
-			// one list object would share a binding position and move together.
+			// one list object would share a binding position and move together. The handlers are
+			// off while binding, so it does not write the first item over the stored outputs.
+			cmbOutput1.SelectedIndexChanged -= new EventHandler(cmbOutput1_SelectedIndexChanged);
+			cmbOutput2.SelectedIndexChanged -= new EventHandler(cmbOutput2_SelectedIndexChanged);
 			cmbOutput1.DataSource = Outputs.GetOutputs();
 			cmbOutput1.DisplayMember = "Description";
 			cmbOutput1.ValueMember = "Funct";
@@ -47,6 +50,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			cmbOutput2.ValueMember = "Funct";
 
 			cmbOutput2.SelectedValue = m_PP2Logger.Properties.Output2.Funct;
+			cmbOutput1.SelectedIndexChanged += new EventHandler(cmbOutput1_SelectedIndexChanged);
+			cmbOutput2.SelectedIndexChanged += new EventHandler(cmbOutput2_SelectedIndexChanged);
 		}
 		
 		protected override void Dispose( bool disposing )
@@ -153,8 +158,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		
 		#region Event Handlers
 		/// <summary>
-		/// This also fires when the selection is set from code, including during binding, and each
-		/// time it replaces Output1 with the selected item.
+		/// This also fires when the selection is set from code (not while the constructor binds),
+		/// and each time it replaces Output1 with the selected item.
 		/// </summary>
 		void cmbOutput1_SelectedIndexChanged(object sender, EventArgs e)
 		{

@@ -42,6 +42,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		{
 			if( disposing )
 			{
+				m_PP2Logger.Properties.PipeDiameterChanged -= new PP2Properties.PipeChangedHandler(Properties_PipeDiameterChanged);
+				m_PP2Logger.Properties.SensorInsertionChanged -= new PP2Properties.SensorInsertionChangedHandler(Properties_SensorInsertionChanged);
 				if (components != null) 
 				{
 					components.Dispose();
@@ -216,6 +218,11 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				return;
 			}
 
+			// The handlers are taken off the logger held so far, so each Update leaves one pair.
+			m_PP2Logger.Properties.PipeDiameterChanged -= 
+				new PP2Properties.PipeChangedHandler(Properties_PipeDiameterChanged);
+			m_PP2Logger.Properties.SensorInsertionChanged -= 
+				new PP2Properties.SensorInsertionChangedHandler(Properties_SensorInsertionChanged);
 			m_PP2Logger = a_PP2Logger;
 
 			m_PP2Logger.Properties.PipeDiameterChanged += 

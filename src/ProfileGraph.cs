@@ -178,6 +178,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		/// </summary>
 		protected override void OnResize(EventArgs e)
 		{
+			base.OnResize(e);
 			Invalidate();
 		}
 		protected override void OnPaint(PaintEventArgs e)
@@ -187,7 +188,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				return;
 
 			// A new bitmap and Graphics are made on every paint and the whole frame is drawn
-			// off-screen, then copied to the control in one call at the end.
+			// off-screen, then copied to the control in one call at the end and released.
 			bmp = new Bitmap(Width,Height);
 			Graphics gfxBmp = Graphics.FromImage(bmp);
 
@@ -229,6 +230,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
 				// Eleven lines from i=0 to 10 split the range into ten equal steps, labelled from
 				// Max at the top down to Min at the bottom.
+				Brush brushAxisValues = new SolidBrush(this.ForeColor);
 				for(i=0; i <= 10 ; i ++)
 				{
 					dValue = dScale / 10;
@@ -239,7 +241,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 						rcTemp = new Rectangle(nvalptx, rcGraphClient.Y - (int)(sz.Height/2),(int)sz.Width , (int)sz.Height);
 						gfxBmp.DrawLine(this.penGrid,rcGraphClient.X - 4,rcGraphClient.Y,pIntervalEnd,rcGraphClient.Y);
 						if(showAxisValues)
-							gfxBmp.DrawString(yVal.ToString("F0"),this.Font,new SolidBrush(this.ForeColor), rcTemp,stringFormat);
+							gfxBmp.DrawString(yVal.ToString("F0"),this.Font,brushAxisValues, rcTemp,stringFormat);
 					}
 					else
 					{
@@ -247,9 +249,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 						rectAxisVal = new Rectangle(nvalptx, rcGraphClient.Y + (int)pY - (int)(sz.Height/2), (int)sz.Width, (int)sz.Height);
 						gfxBmp.DrawLine(this.penGrid,rcGraphClient.X - 4, rcGraphClient.Y + (int)pY, pIntervalEnd,rcGraphClient.Y + (int)pY);
 						if(showAxisValues)
-							gfxBmp.DrawString(yVal.ToString("F0"),this.Font,new SolidBrush(this.ForeColor), rectAxisVal, stringFormat);
+							gfxBmp.DrawString(yVal.ToString("F0"),this.Font,brushAxisValues, rectAxisVal, stringFormat);
 					}
 				}
+				brushAxisValues.Dispose();
 				
 				// Draw X axis 5% grid
 				double count = (rcGraphClient.Width * 0.05);
@@ -263,8 +266,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			}
 			
 			gfxBmp.CompositingMode = CompositingMode.SourceOver;
-			gfxBmp.FillRectangle(new LinearGradientBrush(this.ClientRectangle ,Color.FromArgb(100,Color.White),Color.FromArgb(100,Color.Navy),LinearGradientMode.Horizontal),this.ClientRectangle);
-			gfxBmp.FillRectangle(new LinearGradientBrush(this.ClientRectangle ,Color.FromArgb(150,Color.LightBlue),Color.FromArgb(100,Color.DarkBlue),LinearGradientMode.Vertical),this.ClientRectangle);			
+			using(Brush brushShade = new LinearGradientBrush(this.ClientRectangle ,Color.FromArgb(100,Color.White),Color.FromArgb(100,Color.Navy),LinearGradientMode.Horizontal))
+				gfxBmp.FillRectangle(brushShade,this.ClientRectangle);
+			using(Brush brushShade = new LinearGradientBrush(this.ClientRectangle ,Color.FromArgb(150,Color.LightBlue),Color.FromArgb(100,Color.DarkBlue),LinearGradientMode.Vertical))
+				gfxBmp.FillRectangle(brushShade,this.ClientRectangle);
 
 			if(dblValues != null)
 			{
@@ -309,6 +314,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			}
 
 			e.Graphics.DrawImage(bmp,this.ClientRectangle.X,this.ClientRectangle.Y);			
+			gfxBmp.Dispose();
+			bmp.Dispose();
 		}
 
 		/// <summary>
@@ -326,10 +333,13 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		}
 		/// <summary>
 		/// Shifts every value one place left, drops the oldest and puts the new value last, so the
-		/// array length and graph width stay fixed.
+		/// array length and graph width stay fixed. A null or empty array, which paint and clear
+		/// accept too, takes no value.
 		/// </summary>
 		public void AddValue(double dblValue)
 		{
+			if(dblValues == null || dblValues.Length == 0)
+				return;
 			// A new array is built and swapped in, so an array handed out by Values is not changed
 			// by later adds.
 			double[] dblTemp = new double[dblValues.Length];

@@ -27,8 +27,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
         public Sensor(PrimeProbe2Logger a_PP2Logger)
         {
-            // Assign before PopulateControl, whose SelectedIndex = 0 fires the change handler that
-            // reads m_PP2Logger.
+            // Assign first: Update below fires the change handlers, which write into m_PP2Logger.
             m_PP2Logger = a_PP2Logger;
 
             InitializeComponent();
@@ -132,10 +131,14 @@ namespace Valmebex.Logger.PrimeProbe2.UI
         {
             this.Text = resources.GetString("srSensor");
 
+            // The handler is off while the list is bound, so binding does not write the first
+            // position (and its factors) over the logger's own before Update selects it.
+            cmbSensorInsertionPostion.SelectedIndexChanged -= new EventHandler(cmbSensorInsertionPostion_SelectedIndexChanged);
             cmbSensorInsertionPostion.DataSource = SensorInsertion.GetPositions(false);
             cmbSensorInsertionPostion.DisplayMember = "Name";
             cmbSensorInsertionPostion.ValueMember = "Value";
             cmbSensorInsertionPostion.SelectedIndex = 0;
+            cmbSensorInsertionPostion.SelectedIndexChanged += new EventHandler(cmbSensorInsertionPostion_SelectedIndexChanged);
         }
 
         delegate void SetUI(PrimeProbe2Logger a_PP2Logger);

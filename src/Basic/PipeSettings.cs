@@ -36,18 +36,19 @@ namespace Valmebex.Logger.PrimeProbe2.UI.Basic
         }
 
         /// <summary>
-        /// Accepts 50 to 10000 inclusive. An empty box or an out-of-range value sets an error icon
-        /// and returns false. A valid value clears the icon.
+        /// Accepts 50 to 10000 inclusive. An empty box, text that is not a number, or an
+        /// out-of-range value sets an error icon and returns false. A valid value clears the icon.
         /// </summary>
         public bool ValidatePipeDiameter()
         {
             bool flag = true;
-            if (this.txtPipeDiameter.Text == "")
+            double diameter;
+            if (!Double.TryParse(this.txtPipeDiameter.Text, out diameter))
             {
                 this.errorProvider.SetError(this.txtPipeDiameter, resMan.GetString("srNoValue"));
                 flag = false;
             }
-            else if ((Convert.ToDouble(this.txtPipeDiameter.Text) > 10000.0) || (Convert.ToDouble(this.txtPipeDiameter.Text) < 50.0))
+            else if ((diameter > 10000.0) || (diameter < 50.0))
             {
                 string text = $"{resMan.GetString("srOutOfRange")} {50.0}-{10000.0}";
                 this.errorProvider.SetError(this.txtPipeDiameter, text);
