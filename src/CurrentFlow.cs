@@ -546,6 +546,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				if ( blnStop )
 				{
 					timerProfile.Change( Timeout.Infinite, Timeout.Infinite );
+					timerProfile.Dispose();
 					timerProfile = null;
 				}
 				else if ( !blnStopping )
@@ -606,16 +607,18 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 					}
 				}
 			}
-			catch
+			catch ( Exception ex )
 			{
 				if ( timerProfile != null )
 				{
 					timerProfile.Change( Timeout.Infinite, Timeout.Infinite );
+					timerProfile.Dispose();
 				}
 				// Setting blnStop makes the ProfileFinished raised below restore energy saving and
-				// disconnect, as a normal stop would.
+				// disconnect, as a normal stop would. The cause is shown on the UI thread.
 				blnStop = true;
 				SetRunButton( true );
+				this.BeginInvoke( (MethodInvoker)delegate { System.Windows.Forms.MessageBox.Show( this, ex.Message ); } );
 			}
 			finally
 			{

@@ -400,11 +400,9 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		private void m_mniProgramUSB_Click(object sender, System.EventArgs e)
 		{
 			PrimeProbe2.UI.PrimeProbe2Program pfrmProgram = (PrimeProbe2.UI.PrimeProbe2Program)m_objHost.CreatePlugInForm(this, 4, pp2Logger, PlugInFormFlags.None);
-			pfrmProgram.Text = "PrimeProbe 3+";
-			// This check follows the Text assignment above, so a null form fails on that line
-			// first.
 			if(pfrmProgram != null)
 			{	
+				pfrmProgram.Text = "PrimeProbe 3+";
 				// If the USB readback cannot start, the USB link is closed before the form so the
 				// Closing handler does not see it still open.
 				if(pfrmProgram.StartUSBReadback() == false)

@@ -47,6 +47,11 @@ namespace Valmebex.Logger.PrimeProbe2.UI
         private bool bProgramSuccessful = false;
 
         /// <summary>
+        /// True while Program re-reads the probe; that Readback leaves the dialog to Program.
+        /// </summary>
+        private bool bProgramReadback = false;
+
+        /// <summary>
         /// True while UpdateValues fills the controls from the probe.
         /// </summary>
         private bool bIsUpdatingValues = false;
@@ -658,11 +663,14 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
         private void Readback()
         {
+            bReadbackSuccessful = false;
             try
             {
                 var sensorModel = SensorModel.Unknown;
 
                 var readbackResult = m_PP2Logger.ReadAll(this, sensorModel, isUSBReadback);
+                // The model the probe reported chooses the title.
+                sensorModel = (SensorModel)m_PP2Logger.Properties.SensorModel;
 
                 if (m_PP2Logger.Version != null)
                 {
@@ -719,11 +727,14 @@ namespace Valmebex.Logger.PrimeProbe2.UI
             }
             finally
             {
-                // Always closes the progress form, which ends the modal wait in the caller, and
-                // then reports errors the logger collected.
-                objThread = null;
-                CloseProgress();
-                ShowLoggerErrors();
+                // Closes the progress form, which ends the modal wait in the caller, and then
+                // reports errors the logger collected; the re-read in Program leaves both to it.
+                if (bProgramReadback == false)
+                {
+                    objThread = null;
+                    CloseProgress();
+                    ShowLoggerErrors();
+                }
             }
         }
 
@@ -738,6 +749,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
         private void Program()
         {
             listChanges = new List<ChangeInfo>();
+            bProgramSuccessful = false;
             try
             {
                 // The snapshot is taken before ProgramAll. After a serial re-read, EqualTo lists
@@ -751,7 +763,9 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                     {
                         // Serial programming re-reads the probe on the same worker, so Properties
                         // holds what the probe stored.
+                        bProgramReadback = true;
                         Readback();
+                        bProgramReadback = false;
                     }
                     listChanges = cloneProperties.EqualTo(m_PP2Logger.Properties);
                 }
@@ -894,13 +908,13 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
         /// <summary>
         /// Progress events come from the logger's worker thread. They are forwarded to the progress
-        /// form's thread with BeginInvoke. Updates that arrive before any progress form exists are
-        /// dropped. For Value and Max, Convert.ToInt32 turns null into 0 and throws FormatException
-        /// on non-numeric text.
+        /// form's thread with BeginInvoke. Updates that arrive while no progress form is open, such
+        /// as another form's run on the shared logger, are dropped. For Value and Max,
+        /// Convert.ToInt32 turns null into 0 and throws FormatException on non-numeric text.
         /// </summary>
         private void PrimeProbe2Program_UpdateProgress(object sender, ProgressUpdate e)
         {
-            if (m_frmProgress != null)
+            if (m_frmProgress != null && m_frmProgress.IsHandleCreated)
             {
                 if (m_frmProgress.InvokeRequired == true)
                 {
@@ -1035,16 +1049,17 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
         private void txtPipeDiameter_TextChanged(object sender, EventArgs e)
         {
-            if (txtPipeDiameter.Text.Length > 0)
+            double pipeDiameter;
+            if (double.TryParse(txtPipeDiameter.Text, out pipeDiameter))
             {
-                double pipeDiameter = Convert.ToDouble(txtPipeDiameter.Text);
                 // PipeDiameter is held as whole millimetres. Convert.ToInt32 rounds to the nearest
                 // integer, ties to even. Example: 4 in is 101.6 mm, stored as 102.
                 m_PP2Logger.Properties.PipeDiameter = Convert.ToInt32(DataUnitsType.ConvertUnits(pipeDiameter, (cmbPipeDiameterUnits.SelectedItem as DataUnitsType).DataUnitsEnum, DataUnitsEnum.Millimeters));
             }
             else
             {
-                // An empty box stores a diameter of 0.
+                // An empty box, or one without a number such as a lone decimal point, stores a
+                // diameter of 0.
                 m_PP2Logger.Properties.PipeDiameter = 0;
             }
             UpdateFlow();

@@ -40,6 +40,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		PrimeProbe2Logger m_PP2Logger;
 		string strCurrentSerialNummber = string.Empty;
 		List<ChangeInfo> listChanges = new List<ChangeInfo>();
+		// True while Program re-reads the probe; that Readback leaves the dialog to Program.
+		bool blnProgramReadback = false;
 		#endregion PlugIn Members
 
 		private PrimeWorksHeader primeWorksHeader2;
@@ -336,7 +338,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		
 		/// <summary>
 		/// This runs on a worker thread and is also called from Program after writing. Its finally
-		/// block always closes the progress dialog and reports logger errors.
+		/// block closes the progress dialog and reports logger errors, except in Program's re-read,
+		/// where Program does both once the change list is complete.
 		/// </summary>
 		private void Readback()
 		{
@@ -392,9 +395,12 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			}
 			finally
 			{
-				objThread = null;
-				CloseProgress();
-				ShowLoggerErrors();
+				if(!blnProgramReadback)
+				{
+					objThread = null;
+					CloseProgress();
+					ShowLoggerErrors();
+				}
 			}
 		}
 		
@@ -455,7 +461,9 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				
 				if(m_PP2Logger.ProgramAll(this, strCurrentSerialNummber))
 				{
+					blnProgramReadback = true;
 					Readback(); //Immideate Readback of the Logger Setting                    
+					blnProgramReadback = false;
 					this.UI.ShowMessageBox(this, resourceManager.GetString("srProgramSuccess"));
 					
                     listChanges = savedproperties.EqualTo(m_PP2Logger.Properties);
@@ -626,11 +634,12 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		
 		/// <summary>
 		/// Updates are marshalled to the progress form's thread. SetValue and SetMax expect e.Value
-		/// to be an integer string, and Convert.ToInt32 throws on anything else.
+		/// to be an integer string, and Convert.ToInt32 throws on anything else. Updates from
+		/// another form's run on the shared logger, while this form's dialog is closed, are dropped.
 		/// </summary>
 		void m_PP2Logger_UpdateProgress(object sender, ProgressUpdate e)
 		{
-			if (m_frmProgress != null)
+			if (m_frmProgress != null && m_frmProgress.IsHandleCreated)
 			{
 				
 				if(m_frmProgress.InvokeRequired)

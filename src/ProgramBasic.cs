@@ -268,6 +268,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                     }
                     else
                     {				
+                        flag = false;
                         this.UI.ShowMessageBox( this, resMan.GetString("srDifferentSerialNumber") + strCurrentSerial );
                     }
                 }
@@ -561,9 +562,11 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		private void m_frmProgress_Closing(object sender, CancelEventArgs e)
 		{
             string stop = resMan.GetString ( "srOperationCancelled" );
-			if (objThread != null)
+			// A local copy, since the worker may null objThread between the check and the call.
+			Thread thread = objThread;
+			if (thread != null)
 			{
-                objThread.Abort ( stop );
+                thread.Abort ( stop );
 				objThread = null;
 			}
 		}

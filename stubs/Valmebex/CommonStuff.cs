@@ -58,7 +58,8 @@ namespace Valmebex.CommonStuff
 	}
 
 	/// <summary>
-	/// A small modal progress dialog that starts its worker thread when first shown.
+	/// A small modal progress dialog that starts its worker thread when first shown; ShowDialog returns when
+	/// the form closes, which may come before the worker's last steps.
 	/// </summary>
 	public class ProgressForm : Form
 	{
@@ -160,20 +161,6 @@ namespace Valmebex.CommonStuff
 			base.OnFormClosed( e );
 		}
 
-		/// <summary>
-		/// Returns once the worker has ended, also when the worker closed the form before its last
-		/// steps, so the caller reads the worker's results complete.
-		/// </summary>
-		public new DialogResult ShowDialog( IWin32Window owner )
-		{
-			DialogResult result = base.ShowDialog( owner );
-			while ( m_Worker.IsAlive )
-			{
-				Application.DoEvents();
-				Thread.Sleep( 10 );
-			}
-			return result;
-		}
 	}
 
 	/// <summary>
