@@ -117,9 +117,24 @@ namespace Tests
 				form.Close();
 				session.Click("PrimeProbe2", "Program...");
 				Assert.IsFalse(session.Said("Invoke") || session.Said("Failed to connect"));
-				TextBox secondPipe = Field<TextBox>(session.OpenForm<PrimeProbe2Program>(), "txtPipeDiameter");
+				PrimeProbe2Program second = session.OpenForm<PrimeProbe2Program>();
+				TextBox secondPipe = Field<TextBox>(second, "txtPipeDiameter");
 				session.WaitFor(() => secondPipe.Text == "200");
+
+				// After a run that succeeded, a run or read that fails reports no success.
+				HostSession.Press(second, "btnProgram");
+				session.WaitFor(() => Successes(session) == 2);
+				Environment.SetEnvironmentVariable(Valmebex.Logger.Probe.ProbeStandIn.SETTING, null);
+				HostSession.Press(second, "btnProgram");
+				session.WaitFor(() => session.Said("close dialog and try again") && session.OpenForm<Valmebex.CommonStuff.ProgressForm>() == null);
+				Assert.IsFalse(second.StartReadback());
+				Assert.AreEqual(2, Successes(session));
 			}
+		}
+
+		private static int Successes(HostSession session)
+		{
+			return session.Messages.FindAll(message => message.Contains(Language.GetString("strFCALisSetTo"))).Count;
 		}
 
 		[Test]
@@ -137,6 +152,13 @@ namespace Tests
 				HostSession.Press(form, "btnProgram");
 
 				Assert.IsTrue(session.Said(Language.GetString("srErrorOnPages")));
+				Assert.AreNotEqual("", Field<ErrorProvider>(form, "errorProvider").GetError(pipe));
+				Assert.AreEqual(sent, session.Probe.Received.Count);
+
+				// In inches a lone decimal point can be typed; it is no diameter.
+				Field<ComboBox>(form, "cmbPipeDiameterUnits").SelectedIndex = 1;
+				pipe.Text = ".";
+				HostSession.Press(form, "btnProgram");
 				Assert.AreNotEqual("", Field<ErrorProvider>(form, "errorProvider").GetError(pipe));
 				Assert.AreEqual(sent, session.Probe.Received.Count);
 			}
@@ -298,10 +320,29 @@ namespace Tests
 				ProgramBasic form = session.OpenForm<ProgramBasic>();
 				List<Control> pages = Field<List<Control>>(form, "controls");
 				Field<RadioButton>(pages[0], "radioProfiling").Checked = true;
-				((PipeSettings)pages[1]).PipeDiameterBox.Text = "";
+				PipeSettings pipeSettings = (PipeSettings)pages[1];
+				pipeSettings.PipeDiameterBox.Text = "";
 				HostSession.Press(form, "btnProgram");
 				Assert.IsTrue(session.Said(Language.GetString("srNoValue")));
 				CollectionAssert.IsEmpty(session.Probe.Received);
+
+				// Pasted text that is no number is refused the same way.
+				session.Messages.Clear();
+				pipeSettings.PipeDiameterBox.Text = ".";
+				HostSession.Press(form, "btnProgram");
+				Assert.IsTrue(session.Said(Language.GetString("srNoValue")));
+				CollectionAssert.IsEmpty(session.Probe.Received);
+
+				// Before any readback no probe is the one read back: nothing is programmed.
+				pipeSettings.PipeDiameterBox.Text = "200";
+				((FlowSettings)pages[2]).MaxVelocityBox.Text = "2";
+				HostSession.Press(form, "btnProgram");
+				DateTime settled = DateTime.Now.AddSeconds(0.5);
+				session.WaitFor(() => session.Said(Language.GetString("srDifferentSerialNumber")) && DateTime.Now > settled
+					&& session.OpenForm<Valmebex.CommonStuff.ProgressForm>() == null);
+				Assert.IsFalse(session.Said(Language.GetString("srProgramSuccess")));
+				Assert.AreEqual("100", session.Probe["PIPED"]);
+				Assert.IsNotNull(session.OpenForm<ProgramBasic>());
 			}
 		}
 
@@ -330,6 +371,35 @@ namespace Tests
 				ProgramAdv form = session.OpenForm<ProgramAdv>();
 				HostSession.Press(form, "btnReadback");
 				Assert.AreEqual(5, Field<List<UserControl>>(form, "usercontrols").Count);
+			}
+		}
+
+		[Test]
+		public void AdvancedPagesKeepTheSettingsTheLoggerHolds()
+		{
+			using (HostSession session = new HostSession(SERIAL_PROBE))
+			{
+				// None of these is the first entry of its list.
+				session.Probe["INSPOS"] = "1";
+				session.Probe["LANG"] = "2";
+				session.Click("PrimeProbe2", "Program...");
+				PrimeProbe2Program program = session.OpenForm<PrimeProbe2Program>();
+				session.WaitFor(() => Field<TextBox>(program, "txtPipeDiameter").Text == "100");
+
+				// Opening the Advanced form beside it leaves the shared settings as they were read.
+				session.Click("Program", "Advanced...");
+				HostSession.Press(program, "btnProgram");
+				session.WaitFor(() => session.Said(Language.GetString("strFCALisSetTo")));
+				Assert.AreEqual("1", session.Probe["INSPOS"]);
+				Assert.AreEqual("1", session.Probe["OUT1"]);
+				Assert.AreEqual("2", session.Probe["OUT2"]);
+				Assert.AreEqual("2", session.Probe["LANG"]);
+
+				// With the Program form still open, the Advanced form reads the probe.
+				ProgramAdv advanced = session.OpenForm<ProgramAdv>();
+				HostSession.Press(advanced, "btnReadback");
+				session.WaitFor(() => Field<List<UserControl>>(advanced, "usercontrols").Count == 6);
+				Assert.IsFalse(session.Said("Invoke"));
 			}
 		}
 
