@@ -185,22 +185,22 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		/// </summary>
 		public bool ShowInfo(List<ChangeInfo> changeList)
 		{
-			bool test = true;
+			bool showUI = true;
 			foreach(ChangeInfo info in changeList )
 			{
 				switch(info.Command)
 				{
 						case PrimeProbe2Commands.Commands.ProgramOutput1:
 						infoProvider.SetError(cmbOutput1, info.Message);
-						test = false;
+						showUI = false;
 						break;
 						case PrimeProbe2Commands.Commands.ProgramOutput2:
 						infoProvider.SetError(cmbOutput2, info.Message);
-						test = false;
+						showUI = false;
 						break;
 				}
 			}
-			return test;
+			return showUI;
 		}
 		
 		public void ClearInfo()

@@ -70,7 +70,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
 		public PrimeWorks.PlugIn.IPlugInForm CreateForm(int iPlugInFormID, object objData)
 		{
-			IPlugInForm pfrmEnergy = null;
+			IPlugInForm pfrmPlugIn = null;
 			// The form id is kept so the Closing handler knows which menu items to turn back on;
 			// only the last form created is remembered.
 			eID = (FormID)iPlugInFormID;
@@ -81,26 +81,26 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				case FormID.Advanced:
 					m_mniProgramBasic.Enabled = false;
 					m_mniCurrentValues.Enabled = false;
-					pfrmEnergy = new PrimeProbe2.UI.ProgramAdv(this, pp2Logger);
+					pfrmPlugIn = new PrimeProbe2.UI.ProgramAdv(this, pp2Logger);
 					break;
 				case FormID.Basic:
 					m_mniProgramAdv.Enabled = false;
 					m_mniCurrentValues.Enabled = false;
-					pfrmEnergy = new PrimeProbe2.UI.ProgramBasic(pp2Logger, this);
+					pfrmPlugIn = new PrimeProbe2.UI.ProgramBasic(pp2Logger, this);
 					break;
 				case FormID.CurrentFlow:
 					m_mniProgramNew.Enabled = false;
 					m_mniCurrentTotals.Enabled = false;
 					m_mniProgramUSB.Enabled = false;
 					m_mniCurrentStatusUSB.Enabled = false;
-					pfrmEnergy = new PrimeProbe2.UI.CurrentFlow(pp2Logger, this);
+					pfrmPlugIn = new PrimeProbe2.UI.CurrentFlow(pp2Logger, this);
 					break;
 				case FormID.CurrentTotals:
 					m_mniCurrentFlow.Enabled = false;
 					m_mniCurrentFlowUSB.Enabled = false;
 					m_mniProgramNew.Enabled = false;
 					m_mniProgramUSB.Enabled = false;
-					pfrmEnergy = new PrimeProbe2.UI.CurrentTotals(pp2Logger, this);
+					pfrmPlugIn = new PrimeProbe2.UI.CurrentTotals(pp2Logger, this);
 					break;
 				case FormID.Program:
 					m_mniProgramNew.Enabled = false;
@@ -109,11 +109,11 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 					m_mniCurrentFlowUSB.Enabled = false;
 					m_mniCurrentTotals.Enabled = false;
 					m_mniCurrentStatusUSB.Enabled = false;
-					pfrmEnergy = new PrimeProbe2.UI.PrimeProbe2Program(pp2Logger, this);
+					pfrmPlugIn = new PrimeProbe2.UI.PrimeProbe2Program(pp2Logger, this);
 					break;
 			}
-			((Form)pfrmEnergy).Closing += new System.ComponentModel.CancelEventHandler(PrimeProbe2Plugin_Closing);
-			return pfrmEnergy;
+			((Form)pfrmPlugIn).Closing += new System.ComponentModel.CancelEventHandler(PrimeProbe2Plugin_Closing);
+			return pfrmPlugIn;
 		}
 
 		private void PrimeProbe2Plugin_Closing(object sender, CancelEventArgs e)
@@ -376,10 +376,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
 		private PWTabPage[] CreatePropertyPage()
 		{
-			PWTabPage[] tabpClampView = new PWTabPage[1];
-			PrimeProbe2.UI.PropertiesCtrl ppcClampView = new PrimeProbe2.UI.PropertiesCtrl(m_Properties, pp2Logger.SerialPort.Settings);
-			tabpClampView[0] = new PWTabPage(resources.GetString("srPrimeProbe2"), this, ppcClampView);
-			return tabpClampView;
+			PWTabPage[] tabpProperties = new PWTabPage[1];
+			PrimeProbe2.UI.PropertiesCtrl ppcProperties = new PrimeProbe2.UI.PropertiesCtrl(m_Properties, pp2Logger.SerialPort.Settings);
+			tabpProperties[0] = new PWTabPage(resources.GetString("srPrimeProbe2"), this, ppcProperties);
+			return tabpProperties;
 		}
 
 		private void m_mniProgramBasic_Click(object sender, System.EventArgs e)

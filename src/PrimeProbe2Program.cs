@@ -39,7 +39,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
         /// </summary>
         private List<ChangeInfo> listChanges = new List<ChangeInfo>();
 
-        private String strCurrentSerialNummber = string.Empty;
+        private String strCurrentSerialNumber = string.Empty;
 
         private Thread objThread;
         private Progress m_frmProgress = null;
@@ -699,7 +699,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                     bReadbackSuccessful = true;
                     // Serial number from the last successful readback, which Program passes to
                     // ProgramAll. It is empty until a readback succeeds.
-                    strCurrentSerialNummber = m_PP2Logger.SerialNumber;
+                    strCurrentSerialNumber = m_PP2Logger.SerialNumber;
                     UpdateValues();
 
                     //update batteries
@@ -756,7 +756,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                 // every setting the probe holds differently from what was sent. Over USB there is
                 // no re-read, so the list reflects only what ProgramAll leaves in Properties.
                 PP2Properties cloneProperties = (PP2Properties)m_PP2Logger.Properties.Clone();
-                if (m_PP2Logger.ProgramAll(this, strCurrentSerialNummber) == true)
+                if (m_PP2Logger.ProgramAll(this, strCurrentSerialNumber) == true)
                 {
                     bProgramSuccessful = true;
                     if (isUSBReadback == false)

@@ -148,8 +148,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			this.errMeasure.SetIconPadding(this.txtInsertionFactor, ((int)(componentResources.GetObject("txtInsertionFactor.IconPadding"))));
 			this.infoProvider.SetIconPadding(this.txtInsertionFactor, ((int)(componentResources.GetObject("txtInsertionFactor.IconPadding1"))));
 			this.txtInsertionFactor.Name = "txtInsertionFactor";
-			this.txtInsertionFactor.TextChanged += new System.EventHandler(this.textBox1_TextChanged);
-			this.txtInsertionFactor.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBox1_KeyPress);
+			this.txtInsertionFactor.TextChanged += new System.EventHandler(this.txtInsertionFactor_TextChanged);
+			this.txtInsertionFactor.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtInsertionFactor_KeyPress);
 			// 
 			// txtProfilingFactor
 			// 
@@ -255,13 +255,13 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		#endregion
 
 		#region textbox event handlers
-		private void textBox1_KeyPress(object sender, KeyPressEventArgs e)
+		private void txtInsertionFactor_KeyPress(object sender, KeyPressEventArgs e)
 		{
 			// Handled set to true drops the key.
 			e.Handled = PWKeyPress.Validate(txtInsertionFactor, e.KeyChar);
 		}
 
-		private void textBox1_TextChanged(object sender, EventArgs e)
+		private void txtInsertionFactor_TextChanged(object sender, EventArgs e)
 		{
             double value = 0.0;
             // Text that does not parse, such as an empty box, leaves the stored factor unchanged.

@@ -38,7 +38,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
 		IPlugBI m_SourcePlugIn;
 		PrimeProbe2Logger m_PP2Logger;
-		string strCurrentSerialNummber = string.Empty;
+		string strCurrentSerialNumber = string.Empty;
 		List<ChangeInfo> listChanges = new List<ChangeInfo>();
 		// True while Program re-reads the probe; that Readback leaves the dialog to Program.
 		bool blnProgramReadback = false;
@@ -373,7 +373,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 						}
 						
 						// This serial number is handed to ProgramAll on the next write.
-						strCurrentSerialNummber = m_PP2Logger.SerialNumber;
+						strCurrentSerialNumber = m_PP2Logger.SerialNumber;
 
 						//Update all usercontrols
 						foreach(UserControl usercontrol in usercontrols)
@@ -459,10 +459,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				// the device's values.
 				PP2Properties savedproperties = (PP2Properties)m_PP2Logger.Properties.Clone();
 				
-				if(m_PP2Logger.ProgramAll(this, strCurrentSerialNummber))
+				if(m_PP2Logger.ProgramAll(this, strCurrentSerialNumber))
 				{
 					blnProgramReadback = true;
-					Readback(); //Immideate Readback of the Logger Setting                    
+					Readback(); //Immediate Readback of the Logger Setting                    
 					blnProgramReadback = false;
 					this.UI.ShowMessageBox(this, resourceManager.GetString("srProgramSuccess"));
 					
@@ -496,9 +496,9 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		{
 			if (this.InvokeRequired)
 			{
-				UpdateBatteryEvent objDeligate = new UpdateBatteryEvent(UpdateBattery);
+				UpdateBatteryEvent objDelegate = new UpdateBatteryEvent(UpdateBattery);
 				
-				BeginInvoke(objDeligate, batteries);
+				BeginInvoke(objDelegate, batteries);
 				return;
 			}
 			

@@ -191,7 +191,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
         private void Program( object basicValues )
 		{
-			bool flag = true;
+			bool programmed = true;
             try
             {
                 // Eight steps: two shared, four from whichever setup branch runs, two after the
@@ -268,19 +268,19 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                     }
                     else
                     {				
-                        flag = false;
+                        programmed = false;
                         this.UI.ShowMessageBox( this, resMan.GetString("srDifferentSerialNumber") + strCurrentSerial );
                     }
                 }
                 else
                 {
-                    flag = false;
+                    programmed = false;
                     this.UI.ShowMessageBox( this, resMan.GetString("srFailedToConnect") );
                 }
             }
             catch( Exception ex )
             {
-                flag = false;
+                programmed = false;
                 this.UI.ShowMessageBox( this, ex.Message );
             }
             finally 
@@ -288,10 +288,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                 // On success the same worker thread reads the probe back before reporting;
                 // ReadBack resets the bar to a maximum of 10, disconnects, clears objThread and
                 // closes the progress form in its own finally.
-                if (flag)
+                if (programmed)
                     this.ReadBack();
                 m_logger.Disconnect();
-                if (flag && ProgramComplete != null)
+                if (programmed && ProgramComplete != null)
                     ProgramComplete.Invoke();
                 this.objThread = null;
                 if (this.progress != null) { this.UI.Close(this.progress); }
@@ -407,9 +407,9 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                         // The velocity is in m/s; CalculateFlow takes cm/s and gives US gallons
                         // per minute.
                         double flow = m_logger.CalculateFlow( d , v * 100 );
-                        FlowUnit lit = FlowUnit.GetUnit(FlowUnit.Units.USGallonsPerMinute);
+                        FlowUnit usgpm = FlowUnit.GetUnit(FlowUnit.Units.USGallonsPerMinute);
                         Unit currentunit = ctlflowsettings.CurrentUnit;
-                        double conv = lit.ConvertTo( flow, currentunit );
+                        double conv = usgpm.ConvertTo( flow, currentunit );
                         ctlflowsettings.MaxFlowBox.Text = conv.ToString("F2");
                     }
                     else
@@ -469,11 +469,11 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			PipeSettings ctlpipesettings = (PipeSettings)GetControl( typeof(PipeSettings) );
 			FlowSettings ctlflowsettings = (FlowSettings)GetControl( typeof(FlowSettings) );
 			SetupType	ctlSetup = (SetupType)GetControl( typeof(SetupType) );
-			bool flow = ctlpipesettings.ValidatePipeDiameter();
+			bool pipeValid = ctlpipesettings.ValidatePipeDiameter();
 			// & binds tighter than ||, so this reads (max flow valid AND pipe valid) OR Permanent.
 			// The non-short-circuit & runs both validations so both pages can flag their errors;
 			// Permanent skips validation entirely.
-			if (  ctlflowsettings.ValidateMaxFlow( ctlpipesettings.PipeDiameterBox.Text, m_logger ) & flow || ctlSetup.SelectedType == SetupType.SetupTypes.Permanent )
+			if (  ctlflowsettings.ValidateMaxFlow( ctlpipesettings.PipeDiameterBox.Text, m_logger ) & pipeValid || ctlSetup.SelectedType == SetupType.SetupTypes.Permanent )
 			{
                 ctlSetup.SetType(this.m_logger);
 				m_logger.Properties.FlowUnits = ctlflowsettings.UnitsCombo.SelectedItem as FlowUnit;
@@ -528,8 +528,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			if (ctlflowsettings.IsAutomatic)
 			{
 				dblFlow = m_logger.CalculateFlow( (double)intPipeDiameter, dblMaxVelocity * 100 );
-				Unit lit = FlowUnit.GetUnit(FlowUnit.Units.USGallonsPerMinute);
-				dblFlow = lit.ConvertTo( dblFlow, currentunit );
+				Unit usgpm = FlowUnit.GetUnit(FlowUnit.Units.USGallonsPerMinute);
+				dblFlow = usgpm.ConvertTo( dblFlow, currentunit );
 			}
 			else
 			{
@@ -659,28 +659,28 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                 switch (e.Type)
                 {
                     case ProgressUpdate.UpdateType.Text:
-                        Progress_SetText d = new Progress_SetText(this.SetTextDelegate);
-                        this.BeginInvoke(d, new object[] { e.Value });
+                        Progress_SetText settext = new Progress_SetText(this.SetTextDelegate);
+                        this.BeginInvoke(settext, new object[] { e.Value });
                         break;
 
                     case ProgressUpdate.UpdateType.Value:
-                        Progress_SetValue d1 = new Progress_SetValue(this.SetValueDelegate);
-                        this.BeginInvoke(d1, new object[] { Convert.ToInt32(e.Value) });
+                        Progress_SetValue setvalue = new Progress_SetValue(this.SetValueDelegate);
+                        this.BeginInvoke(setvalue, new object[] { Convert.ToInt32(e.Value) });
                         break;
 
                     case ProgressUpdate.UpdateType.Max:
-                        Progress_SetMax d2 = new Progress_SetMax(this.SetMaxValueDelegate);
-                        this.BeginInvoke(d2, new object[] { Convert.ToInt32(e.Value) });
+                        Progress_SetMax setmax = new Progress_SetMax(this.SetMaxValueDelegate);
+                        this.BeginInvoke(setmax, new object[] { Convert.ToInt32(e.Value) });
                         break;
 
                     case ProgressUpdate.UpdateType.Increment:
-                        Progress_Increment d3 = new Progress_Increment(this.IncrementDelegate);
-                        this.BeginInvoke(d3);
+                        Progress_Increment increment = new Progress_Increment(this.IncrementDelegate);
+                        this.BeginInvoke(increment);
                         break;
 
                     case ProgressUpdate.UpdateType.Clear:
-                        Progress_Clear d4 = new Progress_Clear(this.ClearDelegate);
-                        this.BeginInvoke(d4);
+                        Progress_Clear clear = new Progress_Clear(this.ClearDelegate);
+                        this.BeginInvoke(clear);
                         break;
 
                     default:

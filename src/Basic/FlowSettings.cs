@@ -45,21 +45,21 @@ namespace Valmebex.Logger.PrimeProbe2.UI.Basic
         /// </summary>
         public bool ValidateMaxFlow(string pipeText, PrimeProbe2Logger logger)
         {
-            bool flag = true;
+            bool valid = true;
             double velocity;
             // CheckLimit returns the no-value message for text that is not a number and "" when
             // the value is in range, which clears the icon.
-            this.errorProvider.SetError(this.txtMaxFlow, logger.Properties.FullScaleLimit.CheckLimit(this.txtMaxFlow.Text, ref flag));
+            this.errorProvider.SetError(this.txtMaxFlow, logger.Properties.FullScaleLimit.CheckLimit(this.txtMaxFlow.Text, ref valid));
             if (this.IsAutomatic && !double.TryParse(this.txtMaxVelocity.Text, out velocity))
             {
                 this.errorProvider.SetError(this.txtMaxVelocity, resMan.GetString("srNoValue"));
-                flag = false;
+                valid = false;
             }
             else
             {
                 this.errorProvider.SetError(this.txtMaxVelocity, "");
             }
-            return flag;
+            return valid;
         }
 
         private void OnUpdateMaxFlow()

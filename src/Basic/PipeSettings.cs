@@ -41,24 +41,24 @@ namespace Valmebex.Logger.PrimeProbe2.UI.Basic
         /// </summary>
         public bool ValidatePipeDiameter()
         {
-            bool flag = true;
+            bool valid = true;
             double diameter;
             if (!Double.TryParse(this.txtPipeDiameter.Text, out diameter))
             {
                 this.errorProvider.SetError(this.txtPipeDiameter, resMan.GetString("srNoValue"));
-                flag = false;
+                valid = false;
             }
             else if ((diameter > 10000.0) || (diameter < 50.0))
             {
                 string text = $"{resMan.GetString("srOutOfRange")} {50.0}-{10000.0}";
                 this.errorProvider.SetError(this.txtPipeDiameter, text);
-                flag = false;
+                valid = false;
             }
             else
             {
                 this.errorProvider.SetError(this.txtPipeDiameter, "");
             }
-            return flag;
+            return valid;
         }
 
         private void txtPipeDiameter_KeyPress(object sender, KeyPressEventArgs e)
@@ -137,8 +137,8 @@ namespace Valmebex.Logger.PrimeProbe2.UI.Basic
             // box may still show the old value just after the setter.
             if(this.txtPipeDiameter.InvokeRequired)
             {
-                var yy = new SetPipeDelegate(this.SetPipeDiameter);
-                this.txtPipeDiameter.BeginInvoke(yy, new object[] { pipe });
+                var setpipe = new SetPipeDelegate(this.SetPipeDiameter);
+                this.txtPipeDiameter.BeginInvoke(setpipe, new object[] { pipe });
             }
             else
             {
