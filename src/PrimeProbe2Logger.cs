@@ -56,8 +56,6 @@ namespace Valmebex.Logger.PrimeProbe2
 			ReadbackFail,
 			ReadbackFail3,
 			ModomInstallError,
-			SUCCESSFUL = ReadbackOk,
-			WRONG_SENSOR = WrongSensorFound,
 		}
 
 		/// <summary>

@@ -351,7 +351,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				this.UI.SetText(this, String.Format("{0} - {1} {2:F2}", resourceManager.GetString("srPrimeProbe2"), m_PP2Logger.Version.LoggerType, m_PP2Logger.Version.Version));
 				// Pages are refreshed and programming is enabled only after a successful readback.
 				// Battery levels are updated whatever the result.
-				if(readbackresult == PrimeProbe2Logger.ReadBackResult.SUCCESSFUL)
+				if(readbackresult == PrimeProbe2Logger.ReadBackResult.ReadbackOk)
 				{
 						if(m_PP2Logger.IsVersion3_10orGreater())
 						{
@@ -384,7 +384,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				
 				UpdateBattery(m_PP2Logger.Properties.Batteries);
 				
-				if(readbackresult == PrimeProbe2Logger.ReadBackResult.WRONG_SENSOR)
+				if(readbackresult == PrimeProbe2Logger.ReadBackResult.WrongSensorFound)
 				{
 					WrongSensorWarning();
 				}			
@@ -651,16 +651,16 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				{
 					switch(e.Type)
 					{
-						case ProgressUpdate.UpdateType.Header:
+						case ProgressUpdate.UpdateType.Text:
 						SetTextDelegate(e.Value);
 						break;
 						case ProgressUpdate.UpdateType.Footer:
 						SetFooterDelegate(e.Value);                                                    
 						break;
-						case ProgressUpdate.UpdateType.SetValue:
+						case ProgressUpdate.UpdateType.Value:
 						SetValueDelegate(Convert.ToInt32(e.Value));
 						break;
-						case ProgressUpdate.UpdateType.SetMax:
+						case ProgressUpdate.UpdateType.Max:
 						SetMaxValueDelegate(Convert.ToInt32(e.Value));
 						break;
 						case ProgressUpdate.UpdateType.Increment:

@@ -74,11 +74,9 @@ namespace Valmebex.Logger
 		{
 			Text,
 			SetText = Text,
-			Header = Text,
 			Value,
 			SetValue = Value,
 			Max,
-			SetMax = Max,
 			Footer,
 			SetVelocity = Footer,
 			Title,
