@@ -289,14 +289,14 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
 		private void m_mniCurrentFlowUSB_Click(object sender, System.EventArgs e)
 		{
-			// Form id 2 is CurrentFlow; the cast fails if the host returns another form type.
-			var currentFlow = (PrimeProbe2.UI.CurrentFlow)m_objHost.CreatePlugInForm(this, 2, pp2Logger, PlugInFormFlags.None);
+			// The cast fails if the host returns another form type.
+			var currentFlow = (PrimeProbe2.UI.CurrentFlow)m_objHost.CreatePlugInForm(this, (int)FormID.CurrentFlow, pp2Logger, PlugInFormFlags.None);
 			currentFlow.IsPrimeProbe3 = true;
 		}
 
 		private void m_mniCurrentStatusUSB_Click(object sender, System.EventArgs e)
 		{
-			var currentTotals = (PrimeProbe2.UI.CurrentTotals)m_objHost.CreatePlugInForm(this, 3, pp2Logger, PlugInFormFlags.None);
+			var currentTotals = (PrimeProbe2.UI.CurrentTotals)m_objHost.CreatePlugInForm(this, (int)FormID.CurrentTotals, pp2Logger, PlugInFormFlags.None);
 			currentTotals.IsPrimeProbe3 = true;
 		}
 
@@ -370,7 +370,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
 		private void m_mniCurrentTotals_Click(object sender, System.EventArgs e)
 		{
-			var currentTotals = (PrimeProbe2.UI.CurrentTotals)m_objHost.CreatePlugInForm(this, 3, pp2Logger, PlugInFormFlags.None);
+			var currentTotals = (PrimeProbe2.UI.CurrentTotals)m_objHost.CreatePlugInForm(this, (int)FormID.CurrentTotals, pp2Logger, PlugInFormFlags.None);
 			currentTotals.IsPrimeProbe3 = false;
 		}
 
@@ -384,22 +384,22 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
 		private void m_mniProgramBasic_Click(object sender, System.EventArgs e)
 		{
-			m_objHost.CreatePlugInForm(this, 1, pp2Logger, PlugInFormFlags.None);
+			m_objHost.CreatePlugInForm(this, (int)FormID.Basic, pp2Logger, PlugInFormFlags.None);
 		}
 
 		private void m_mniProgramAdv_Click(object sender, System.EventArgs e)
 		{
-			m_objHost.CreatePlugInForm(this, 0, pp2Logger, PlugInFormFlags.None);
+			m_objHost.CreatePlugInForm(this, (int)FormID.Advanced, pp2Logger, PlugInFormFlags.None);
 		}
 
 		private void m_mniCurrentFlow_Click(object sender, System.EventArgs e)
 		{
-			m_objHost.CreatePlugInForm(this, 2, pp2Logger, PlugInFormFlags.None);
+			m_objHost.CreatePlugInForm(this, (int)FormID.CurrentFlow, pp2Logger, PlugInFormFlags.None);
 		}
 
 		private void m_mniProgramUSB_Click(object sender, System.EventArgs e)
 		{
-			PrimeProbe2.UI.PrimeProbe2Program pfrmProgram = (PrimeProbe2.UI.PrimeProbe2Program)m_objHost.CreatePlugInForm(this, 4, pp2Logger, PlugInFormFlags.None);
+			PrimeProbe2.UI.PrimeProbe2Program pfrmProgram = (PrimeProbe2.UI.PrimeProbe2Program)m_objHost.CreatePlugInForm(this, (int)FormID.Program, pp2Logger, PlugInFormFlags.None);
 			if(pfrmProgram != null)
 			{	
 				pfrmProgram.Text = "PrimeProbe 3+";
@@ -414,7 +414,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 		}
 		private void m_mniProgramNew_Click(object sender, System.EventArgs e)
 		{
-			PrimeProbe2.UI.PrimeProbe2Program pfrmProgram = (PrimeProbe2.UI.PrimeProbe2Program)m_objHost.CreatePlugInForm(this, 4, pp2Logger, PlugInFormFlags.None);
+			PrimeProbe2.UI.PrimeProbe2Program pfrmProgram = (PrimeProbe2.UI.PrimeProbe2Program)m_objHost.CreatePlugInForm(this, (int)FormID.Program, pp2Logger, PlugInFormFlags.None);
 			bool bCont = false;
 			int iTries = 0;
 			if(pfrmProgram != null)

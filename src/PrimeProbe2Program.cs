@@ -198,7 +198,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                         else
                             cmbMaxFrequency.SelectedIndex = 0;
                     }
-                    else if (m_PP2Logger.Properties.SensorModel == 24)
+                    else if (m_PP2Logger.Properties.SensorModel == (int)SensorModel.PrimeProbe3Plus)
                     {
                         // Sensor model 24 uses the USB lists for insertion positions and pulse
                         // durations. Both combos are rebound here, before their values are
@@ -258,7 +258,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
                     // PrimeProbe3 units other than model 24 always use automatic factors, and the
                     // box is locked.
-                    if (m_PP2Logger.ISProbe3 && m_PP2Logger.Properties.SensorModel != 24)
+                    if (m_PP2Logger.ISProbe3 && m_PP2Logger.Properties.SensorModel != (int)SensorModel.PrimeProbe3Plus)
                     {
                         chkAutomatic.Checked = true;
                         chkAutomatic.Enabled = false;
@@ -703,7 +703,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                     UpdateValues();
 
                     //update batteries
-                    if (m_PP2Logger.Properties.SensorModel != 24)
+                    if (m_PP2Logger.Properties.SensorModel != (int)SensorModel.PrimeProbe3Plus)
                         UpdateBattery(m_PP2Logger.Properties.Batteries);
                 }
 

@@ -121,7 +121,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
                     // Only sensor model 16 has its settings read; any other model leaves Back,
                     // Program and Next disabled.
-                    if( m_logger.GetSensorModel () == 16 )
+                    if( m_logger.GetSensorModel () == (int)SensorModel.PrimeProbe2 )
                     {
                         SensorInsertion sensorinsertion = m_logger.GetSensorInsertionPosition();
                         ProgressUpdate.Step(UpdateProgress, this);
@@ -499,7 +499,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                 // Replaces the maxflow set by GetFcal: BasicValues carries the flow at 5 m/s (500
                 // cm/s) for the stored pipe diameter, in the chosen unit, while fcal still comes
                 // from the entered velocity or max flow.
-                maxflow = new FlowUnit(FlowUnit.Units.USGallonsPerMinute).ConvertTo( m_logger.CalculateFlow( (double)m_logger.Properties.PipeDiameter, 5 * 100 ), currentunit);
+                maxflow = new FlowUnit(FlowUnit.Units.USGallonsPerMinute).ConvertTo( m_logger.CalculateFlow( (double)m_logger.Properties.PipeDiameter, PrimeProbe2Program.PROGRAMMED_VELOCITY * 100 ), currentunit);
                 BasicValues bValues = new BasicValues(maxflow, fcal, maxvelocity );
                 
                 bValues.CurrentUnit = currentunit;
