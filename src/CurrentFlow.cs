@@ -487,7 +487,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 					return;
 				}
 			}
-			else if ( !m_Probe.Connect( this, (int)m_Probe.SerialPort.Settings.Port ) )
+			else if ( !m_Probe.Connect( this, m_Probe.SerialPort.Settings.Port ) )
 			{
 				m_Probe.Disconnect();
 				SetStopButton( false );
@@ -662,11 +662,11 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 						this.BeginInvoke( setText, new object[] { e.Value } );
 						break;
 					case ProgressUpdate.UpdateType.SetValue:
-						Valmebex.Logger.PrimeProbe2.UI.CurrentFlow.UpdateFlow flow = new UpdateFlow( this.SetValueDelegate );
+						UpdateFlow flow = new UpdateFlow( this.SetValueDelegate );
 						this.BeginInvoke( flow, new object[] { Convert.ToDouble( e.Value ) } );
 						break;
 					case ProgressUpdate.UpdateType.SetVelocity:
-						Valmebex.Logger.PrimeProbe2.UI.CurrentFlow.UpdateVelocity velocity = new UpdateVelocity( this.SetVelocityDelegate );
+						UpdateVelocity velocity = new UpdateVelocity( this.SetVelocityDelegate );
 						this.BeginInvoke( velocity, new object[] { e.Value } );
 						break;
 					case ProgressUpdate.UpdateType.SetVelocityText:

@@ -335,8 +335,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
             foreach (ChangeInfo change in changeList)
             {
-                // Both sides are compared by numeric value as Int64.
-                if ((Int64)PrimeProbe2Commands.Commands.SETLANGUAGE == (Int64)change.Command)
+                if (PrimeProbe2Commands.Commands.SETLANGUAGE == change.Command)
                 {
                     infoProvider.SetError(cmbLanguage, change.Message);
                     showUI = false;

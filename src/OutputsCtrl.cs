@@ -30,9 +30,6 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
 			Text = resourceManager.GetString("srOutputs");
 
-			// Assign the local variables with the globals.
-			m_PP2Logger = a_PP2Logger;
-			
 			// Each combo is bound to the result of its own GetOutputs call. Two combos bound to
 			// one list object would share a binding position and move together. The handlers are
 			// off while binding, so it does not write the first item over the stored outputs.

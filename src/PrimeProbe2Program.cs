@@ -1211,7 +1211,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
             {
                 // Every unit is brought to metres per second, the input CalculateCutOffThreshold
                 // takes. Text that does not parse leaves the threshold unchanged.
-                cutOffThreshold = DataUnitsType.ConvertUnits(cutOffThreshold, (DataUnitsEnum)(cmbCutOffUnits.SelectedItem as DataUnitsType), DataUnitsEnum.MetersPerSecond);
+                cutOffThreshold = DataUnitsType.ConvertUnits(cutOffThreshold, (cmbCutOffUnits.SelectedItem as DataUnitsType).DataUnitsEnum, DataUnitsEnum.MetersPerSecond);
 
                 // For feet per second the converted value is rounded to three decimals before
                 // encoding. Example: 0.1 ft/s is 0.03048 m/s, encoded from 0.030.

@@ -282,7 +282,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 				{
 					// NaN values are skipped rather than drawn, so a cleared graph leaves gaps and
 					// the line joins only the points that remain.
-					if(!Double.IsNaN((double)dblValues[i]))
+					if(!Double.IsNaN(dblValues[i]))
 					{
 						// dY is the value as a percentage of the Min..Max range; with Min -20, Max
 						// 0 and value -5 it is 75, so the point sits 75% of the height above the
@@ -291,11 +291,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 
 						// Calculate X
 						long iX = (long)((i) * fXinc);
-						iX += (long)rcGraphClient.Left;
+						iX += rcGraphClient.Left;
 
 						// calculate Y
-						double temp = (double)(rcGraphClient.Height / 100.0);
-						alpoints.Add(new Point((int)iX ,rcGraphClient.Height + rcGraphClient.Y - (int)(temp*dY)));
+						alpoints.Add(new Point((int)iX ,rcGraphClient.Height + rcGraphClient.Y - (int)(rcGraphClient.Height / 100.0 * dY)));
 					}
 				}
 				// DrawLines needs at least two points, so one or zero valid values draw no trace.

@@ -107,7 +107,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                 ProgressUpdate.SetMax(UpdateProgress, this, 10);
                 ProgressUpdate.SetText(UpdateProgress, this, resMan.GetString("srConnecting"));
                 
-                if ( m_logger.Connect(null, (int)m_logger.SerialPort.Settings.Port) )
+                if ( m_logger.Connect(null, m_logger.SerialPort.Settings.Port) )
                 {
                     // The version shows with two decimals, e.g. 1.5 as "1.50".
                     this.UI.SetText(this, string.Format("{0} - {1} {2:F2}", resMan.GetString("srPrimeProbe2"), m_logger.Version.LoggerType, m_logger.Version.Version));
@@ -201,7 +201,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                 ProgressUpdate.SetText(UpdateProgress, this, resMan.GetString("srConnecting") );
 
                 BasicValues bValues = (BasicValues)basicValues;
-                if ( m_logger.Connect( this, (int)m_logger.SerialPort.Settings.Port ) )
+                if ( m_logger.Connect( this, m_logger.SerialPort.Settings.Port ) )
                 {
 
                     // Writes only to the probe whose serial the last readback recorded, so a probe
@@ -499,7 +499,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                 // Replaces the maxflow set by GetFcal: BasicValues carries the flow at 5 m/s (500
                 // cm/s) for the stored pipe diameter, in the chosen unit, while fcal still comes
                 // from the entered velocity or max flow.
-                maxflow = new FlowUnit(FlowUnit.Units.USGallonsPerMinute).ConvertTo( m_logger.CalculateFlow( (double)m_logger.Properties.PipeDiameter, PrimeProbe2Program.PROGRAMMED_VELOCITY * 100 ), currentunit);
+                maxflow = new FlowUnit(FlowUnit.Units.USGallonsPerMinute).ConvertTo( m_logger.CalculateFlow( m_logger.Properties.PipeDiameter, PrimeProbe2Program.PROGRAMMED_VELOCITY * 100 ), currentunit);
                 BasicValues bValues = new BasicValues(maxflow, fcal, maxvelocity );
                 
                 bValues.CurrentUnit = currentunit;
@@ -527,7 +527,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
 			FlowSettings ctlflowsettings = (FlowSettings)GetControl( typeof( FlowSettings ) );
 			if (ctlflowsettings.IsAutomatic)
 			{
-				dblFlow = m_logger.CalculateFlow( (double)intPipeDiameter, dblMaxVelocity * 100 );
+				dblFlow = m_logger.CalculateFlow( intPipeDiameter, dblMaxVelocity * 100 );
 				Unit usgpm = FlowUnit.GetUnit(FlowUnit.Units.USGallonsPerMinute);
 				dblFlow = usgpm.ConvertTo( dblFlow, currentunit );
 			}

@@ -178,11 +178,6 @@ namespace Valmebex.Measure
 			return value * m_Factor[(int)from] / m_Factor[(int)to];
 		}
 
-		public static explicit operator DataUnitsEnum( DataUnitsType t )
-		{
-			return t.m_Unit;
-		}
-
 		public override bool Equals( object obj )
 		{
 			DataUnitsType other = obj as DataUnitsType;
