@@ -8,7 +8,7 @@ using Valmebex.Logger.Probe;
 namespace Tests
 {
 	/// <summary>
-	/// The rules the jobs rest on: calculations, limits, factors, readback results and change reports.
+	/// The rules the forms rest on: calculations, limits, factors, readback results and change reports.
 	/// </summary>
 	[TestFixture]
 	public class LoggerTests

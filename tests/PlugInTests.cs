@@ -14,7 +14,7 @@ using Valmebex.Measure;
 namespace Tests
 {
 	/// <summary>
-	/// Each job run from the host stand-in's menus against the probe stand-in.
+	/// Each menu item run from the host stand-in's menus against the probe stand-in.
 	/// </summary>
 	[TestFixture, RequiresSTA]
 	public class PlugInTests
