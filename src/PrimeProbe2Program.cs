@@ -1191,7 +1191,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
             // Profile value 0 turns energy saving off; any other value turns it on. Setting the
             // checkbox also runs chkEnergySaveMode_CheckedChanged, which writes the same value
             // again.
-            chkEnergySaveMode.Checked = m_PP2Logger.Properties.EnergySaving = (m_PP2Logger.Properties.MeasureProfile.Value == 0) ? false : true;
+            chkEnergySaveMode.Checked = m_PP2Logger.Properties.EnergySaving = m_PP2Logger.Properties.MeasureProfile.Value != 0;
         }
 
         private void chkResetTotalisers_CheckedChanged(object sender, EventArgs e)

@@ -136,9 +136,7 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                         this.UI.SetText( ctlflowsettings.MaxFlowBox, 0.00.ToString("F2") );
                         ProgressUpdate.Step(UpdateProgress, this);
 
-                        // currentunit is null here, so the unit always comes from the probe.
-                        FlowUnit currentunit = null;
-                        Unit unit = (currentunit == null)? m_logger.GetFlowUnits() : currentunit;
+                        Unit unit = m_logger.GetFlowUnits();
                         ProgressUpdate.Step(UpdateProgress, this);
 
                         this.UI.SetComboBoxValue(ctlflowsettings.UnitsCombo, unit.Name );
@@ -488,12 +486,10 @@ namespace Valmebex.Logger.PrimeProbe2.UI
                 if (ctlpipesettings.EnergySavingCheck.Visible)
 				    m_logger.Properties.EnergySaving = ctlpipesettings.EnergySavingCheck.Checked;
 
-				int choice = 0;
 				double maxvelocity = Convert.ToDouble( ctlflowsettings.MaxVelocityBox.Text );
 				double maxflow = 0;
 
-				// choice is 0, so the unit is always the one picked in the units combo.
-				Unit currentunit = ( choice == 0 )? m_logger.Properties.FlowUnits : FlowUnit.GetUnit( FlowUnit.Units.LitresPerSecond );
+				Unit currentunit = m_logger.Properties.FlowUnits;
 				double fcal = GetFcal( m_logger.Properties.PipeDiameter, maxvelocity, ref maxflow , currentunit);
 				
                 // Replaces the maxflow set by GetFcal: BasicValues carries the flow at 5 m/s (500
